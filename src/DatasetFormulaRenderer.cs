@@ -179,6 +179,11 @@ namespace Talrotro.Excel.FormulaRendering
                     if (renderer.useFieldLabel)
                         labelRows++;
 
+                    // Without an override style, each override of the previous pair has a label
+                    // row too.
+                    if (renderer.useFieldLabel && renderer.overrideStyle == null)
+                        labelRows += overrides.GetOverriddenFields(GetField(index - 1)).Length;
+
                     // Transposed blocks also skip their label rows, since labels stack in the same
                     // direction. Example: size.row 5 with two labels after offset 0 gives 0 + 5 +
                     // 1 + 2 = 8.
