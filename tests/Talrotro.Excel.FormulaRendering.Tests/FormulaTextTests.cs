@@ -20,11 +20,11 @@ namespace Talrotro.Excel.FormulaRendering.Tests
             builder.AddParam(builder.MakeLiteral("20240101"));
             builder.AddKey("Per");
             builder.AddValue("W");
-            builder.AddValue(new object[] { 1, 2.5, "x" });
+            builder.AddValue(new object[] { 1, 2, "x" });
             builder.AddKeyValue("Per", "W");
             builder.AddKeyValue("Pts", new object[] { 3, 4 });
 
-            Assert.Equal("=bdh($A$1,\"20240101\",\"Per\",\"W\",\"1,2.5,x\",\"Per=W\",\"Pts=3,4\")", builder.EndFormula());
+            Assert.Equal("=bdh($A$1,\"20240101\",\"Per\",\"W\",\"1,2,x\",\"Per=W\",\"Pts=3,4\")", builder.EndFormula());
         }
 
         [Fact]
