@@ -127,10 +127,12 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         public string[] StudyInputFields { get; set; }
     }
 
-    public class EndOfDayRequest : IEndOfDayHistoryData
+    public class EndOfDayRequest : IEndOfDayHistoryData, ITAEndOfDayHistoryData
     {
         public string StartDate { get; set; }
         public string EndDate { get; set; }
+        public string StudyType { get; set; }
+        public string[] StudyInputFields { get; set; }
         public Currency Currency { get; set; }
         public Calendar Calendar { get; set; }
         public DateFormat? DateFormat { get; set; }
@@ -168,10 +170,12 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         public ScalingFactor ScalingFactor { get; set; }
     }
 
-    public class IntradayBarRequest : IIntradayBarData
+    public class IntradayBarRequest : IIntradayBarData, IIntradayTABarData
     {
         public DateTime StartDateTime { get; set; }
         public DateTime? EndDateTime { get; set; }
+        public string StudyType { get; set; }
+        public string[] StudyInputFields { get; set; }
         public IntradayBarType? BarType { get; set; }
         public int? BarSize { get; set; }
         public bool? LayoutFieldsVertically { get; set; }
@@ -214,46 +218,6 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         public bool? ShowUpfrontPrice { get; set; }
         public bool? ShowSpread { get; set; }
         public int? Points { get; set; }
-        public PricingDefaultValue DPDF { get; set; }
-        public PricingDefaultValue CSHNormal { get; set; }
-        public PricingDefaultValue CSHAbnormal { get; set; }
-        public PricingDefaultValue CAPCHG { get; set; }
-    }
-
-    public class StudyBarRequest : IIntradayTABarData
-    {
-        public DateTime StartDateTime { get; set; }
-        public DateTime? EndDateTime { get; set; }
-        public string StudyType { get; set; }
-        public string[] StudyInputFields { get; set; }
-        public IntradayBarType? BarType { get; set; }
-        public int? BarSize { get; set; }
-        public bool? LayoutFieldsVertically { get; set; }
-        public bool? ShowDateTime { get; set; }
-        public bool? ReverseChronological { get; set; }
-        public PricingDefaultValue DPDF { get; set; }
-        public PricingDefaultValue CSHNormal { get; set; }
-        public PricingDefaultValue CSHAbnormal { get; set; }
-        public PricingDefaultValue CAPCHG { get; set; }
-        public object NonTradingDayFiller { get; set; }
-    }
-
-    public class StudyEndOfDayRequest : ITAEndOfDayHistoryData
-    {
-        public string StartDate { get; set; }
-        public string EndDate { get; set; }
-        public string StudyType { get; set; }
-        public string[] StudyInputFields { get; set; }
-        public Currency Currency { get; set; }
-        public Calendar Calendar { get; set; }
-        public DateFormat? DateFormat { get; set; }
-        public bool? LayoutFieldsVertically { get; set; }
-        public bool? ShowDateTime { get; set; }
-        public bool? ReverseChronological { get; set; }
-        public bool? ShowYield { get; set; }
-        public DisplayNonTradingDays? NonTradingDays { get; set; }
-        public Periodicity? Periodicity { get; set; }
-        public object NonTradingDayFiller { get; set; }
         public PricingDefaultValue DPDF { get; set; }
         public PricingDefaultValue CSHNormal { get; set; }
         public PricingDefaultValue CSHAbnormal { get; set; }

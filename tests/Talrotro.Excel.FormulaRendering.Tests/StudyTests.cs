@@ -53,7 +53,7 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         public void IntradayStudyHistoryReferencesItsBarTypeCell()
         {
             System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-            var request = new StudyBarRequest
+            var request = new IntradayBarRequest
             {
                 StartDateTime = new DateTime(2024, 3, 1, 9, 30, 0), StudyType = "RSI", StudyInputFields = new[] { "Period=14" },
                 BarType = IntradayBarType.Ask, BarSize = 10, NonTradingDayFiller = ""
@@ -69,7 +69,7 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         [Fact]
         public void EndOfDayStudyHistoryTakesDateAndPeriodLabels()
         {
-            var request = new StudyEndOfDayRequest
+            var request = new EndOfDayRequest
             {
                 StartDate = "20240101", EndDate = "20241231", StudyType = "MACD", StudyInputFields = new[] { "Fast=12" },
                 Periodicity = Periodicity.Monthly, Calendar = new Calendar("US"), DateFormat = DateFormat.BOTH_DATE_ON_NEW_LINE,
