@@ -336,10 +336,9 @@ namespace Talrotro.Excel.FormulaRendering
         }
 
         /// <summary>
-        /// Static, so it is shared by all instances; building another intraday raw layout replaces
-        /// the list used by this one.
+        /// The headers of this layout's enabled show flags.
         /// </summary>
-        private static List<string> intradayRawHeaders;
+        private List<string> intradayRawHeaders;
         /// <summary>
         /// The order of the adds is the order of the header cells; Broker and BIC/MIC each add two
         /// headers.
@@ -500,8 +499,13 @@ namespace Talrotro.Excel.FormulaRendering
             // Add rows/columns for field labels
             if (useFieldLabels)
             {
-                // One extra row for the option label cell or for the joined field list cell.
-                if (IsNamedArgumentReferenceRequired() || isIntradayRaw)
+                // One extra row for the option label cell and one for the joined field list cell.
+                if (IsNamedArgumentReferenceRequired())
+                {
+                    rows++;
+                }
+
+                if (isIntradayRaw)
                 {
                     rows++;
                 }
@@ -678,6 +682,11 @@ namespace Talrotro.Excel.FormulaRendering
                     additionalSpans++;
                 }
 
+                if (useFieldLabels && isIntradayRaw)
+                {
+                    additionalSpans++;
+                }
+
                 return fieldLabelLength + additionalSpans;
             }
         }
@@ -749,7 +758,7 @@ namespace Talrotro.Excel.FormulaRendering
                 }
                 else if (argCount == 1 && useFieldLabels)
                 {
-                    if (transpose)
+                    if (transpose && !isIntradayRaw)
                     {
                         // The range skips the date labels by fieldReferenceOffset and covers
                         // exactly fields.Length cells.
@@ -758,9 +767,10 @@ namespace Talrotro.Excel.FormulaRendering
                     }
                     else if (isIntradayRaw)
                     {
-                        // row - 2 points back past the header row to the joined field list cell.
+                        // The joined field list cell sits just above the header labels: row - 1 in
+                        // the label column when transposed, else row - 2 past the header row.
                         formulaStringBuilder.AddParam(
-                            origin.Resolve(new Offset(col, row - 2), true, true));
+                            origin.Resolve(transpose ? new Offset(col - 1, row - 1) : new Offset(col, row - 2), true, true));
                     }
                     else
                     {
@@ -786,14 +796,15 @@ namespace Talrotro.Excel.FormulaRendering
                 {
                     if (transpose)
                     {
-                        // The option label cell sits just above the field labels, in the same
-                        // column as them.
-                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col - 1, row - 1), true, true));
+                        // The option label cell sits just above the field labels, or above the
+                        // joined field list cell when there is one, in the same column as them.
+                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col - 1, isIntradayRaw ? row - 2 : row - 1), true, true));
                     }
                     else
                     {
-                        // row - 2 skips back over the field label row to the option label row.
-                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col, row - 2), true, true));
+                        // row - 2 skips back over the field label row to the option label row, and
+                        // row - 3 over the joined field list row too.
+                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col, isIntradayRaw ? row - 3 : row - 2), true, true));
                     }
                 }
                 else

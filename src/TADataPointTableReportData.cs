@@ -129,8 +129,8 @@ namespace Talrotro.Excel.FormulaRendering
                 {
                     return string.Empty;
                 }
-                // The study label row sits above the field label row.
-                if (securityIndex == -2 && fieldIndex > -1)
+                // The study label row is row 0, above the field label row when that is shown.
+                if (useStudyLabel && y == 0 && fieldIndex > -1)
                 {
                     return GetStudy(fieldIndex,x);
                 }
@@ -192,8 +192,8 @@ namespace Talrotro.Excel.FormulaRendering
 
         private void AddPeriodicityOptions()
         {
-            // Null periodicity adds no option; otherwise it becomes, e.g., "Per=D" from " D ".
-            string per = Periodicity == null ? "" : "Per=" + Periodicity.Trim();
+            // A null or blank periodicity adds no option; otherwise it becomes, e.g., "Per=D" from " D ".
+            string per = string.IsNullOrWhiteSpace(Periodicity) ? "" : "Per=" + Periodicity.Trim();
             if (per != "")
             {
                 stringBuilder.AddParam(stringBuilder.MakeLiteral("" + per));
@@ -202,11 +202,13 @@ namespace Talrotro.Excel.FormulaRendering
 
         /// <summary>
         /// A study name is returned only on its first column of a run, so consecutive fields with
-        /// the same study share one label cell.
+        /// the same study share one label cell. The run starts afresh at the first field, so the
+        /// label row reads the same each time.
         /// </summary>
         private string GetStudy(int index, int x)
         {
             string currStudy;
+            if (index == 0) lastStudy = "";
             try
             {
                 IField field = fieldList[index];
@@ -225,8 +227,8 @@ namespace Talrotro.Excel.FormulaRendering
             if (lastStudy != currStudy)
             {
                 lastStudy = currStudy;
-                // Add throws if the same study appears again after a different study in between.
-                StudyIndex.Add(lastStudy, x);
+                // A study that appears again after a different study keeps its first label column.
+                StudyIndex.TryAdd(lastStudy, x);
                 return lastStudy;
             }
 

@@ -37,7 +37,8 @@ namespace Talrotro.Excel.FormulaRendering
         private string assembledFields;
         private int fieldReferenceOffset;
         private static readonly String[] intradayRawHeaders = new String[] {
-            "Type", "Price", "Size", "Condition Codes", "Exchange Code", "Broker Buy Code", "Broker Sell Code"
+            "Type", "Price", "Size", "Condition Codes", "Exchange Code", "Broker Buy Code", "Broker Sell Code",
+            "RPS Code", "RPT Party", "RPT Contra"
         };
 
         public TAHistoryReportLayout(
@@ -137,7 +138,7 @@ namespace Talrotro.Excel.FormulaRendering
             {
                 // Base intraday headers are Type, Price and Size; optional code columns are added
                 // back below.
-                this.fieldLabelLength = intradayRawHeaders.Length - 4; //exclude condition, exchange, broker buy and sell code label
+                this.fieldLabelLength = intradayRawHeaders.Length - 7; //exclude condition, exchange, broker buy and sell, RPS, RPT party and contra code label
                 
                 if (this.showConditionCodes) this.fieldLabelLength++;
                 if (this.showExchangeCode) this.fieldLabelLength++;
@@ -222,9 +223,13 @@ namespace Talrotro.Excel.FormulaRendering
             }
             if (useFieldLabels)
             {
-                if (IsNamedArgumentReferenceRequired() || isIntradayRaw)
+                if (IsNamedArgumentReferenceRequired())
                 {
                     rowCount++; // named arg reference row / col
+                }
+                if (isIntradayRaw)
+                {
+                    rowCount++; // joined field list row
                 }
             }
 
@@ -275,6 +280,10 @@ namespace Talrotro.Excel.FormulaRendering
                     len += 1;
                 }
                 if (useFieldLabels && IsNamedArgumentReferenceRequired())
+                {
+                    len += 1;
+                }
+                if (useFieldLabels && isIntradayRaw)
                 {
                     len += 1;
                 }
@@ -349,7 +358,7 @@ namespace Talrotro.Excel.FormulaRendering
                         // syntaxes (like FRC with columns from a sqaure area) assumes
                 else if (i == 1 && useFieldLabels)
                 {
-                    if (transpose)
+                    if (transpose && !isIntradayRaw)
                     {
                         // The range skips the date and period labels and covers only the field
                         // labels.
@@ -359,8 +368,9 @@ namespace Talrotro.Excel.FormulaRendering
                     else if (isIntradayRaw)
                     {
                         // In the intraday case, this references the cell holding the joined field
-                        // list, two rows above the formula.
-                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col, row - 2), true, true));
+                        // list, two rows above the formula, or one row up in the label column when
+                        // transposed.
+                        formulaStringBuilder.AddParam(origin.Resolve(transpose ? new Offset(col - 1, row - 1) : new Offset(col, row - 2), true, true));
 
                     }
                     else
@@ -384,13 +394,14 @@ namespace Talrotro.Excel.FormulaRendering
                 // cell changes the formula.
                 if (useFieldLabels && IsNamedArgumentReferenceRequired() && namedArgForReference == pair.Key)
                 {
+                    // The joined field list row, when there is one, sits between it and the labels.
                     if (transpose)
                     {
-                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col - 1, row - 1), true, true));
+                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col - 1, isIntradayRaw ? row - 2 : row - 1), true, true));
                     }
                     else
                     {
-                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col, row - 2), true, true));
+                        formulaStringBuilder.AddParam(origin.Resolve(new Offset(col, isIntradayRaw ? row - 3 : row - 2), true, true));
                     }
                 }
                 else
@@ -429,6 +440,23 @@ namespace Talrotro.Excel.FormulaRendering
                     row += moveRow;
                     col += moveCol;
                 }
+            }
+
+            if (isIntradayRaw)
+            {
+                // Type, Price and Size always show; each code label shows with its flag.
+                bool[] shown = { true, true, true, showConditionCodes, showExchangeCode, showBrokerCodes, showBrokerCodes, showRPSCodes, showRPTParty, showRPTContra };
+                for (int i = 0; i < intradayRawHeaders.Length; i++)
+                {
+                    if (shown[i])
+                    {
+                        storage[row, col] = intradayRawHeaders[i];
+                        row += moveRow;
+                        col += moveCol;
+                    }
+                }
+
+                return;
             }
 
             foreach (IField field in fields)

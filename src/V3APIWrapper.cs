@@ -39,7 +39,9 @@ namespace Talrotro.Excel.FormulaRendering
         {
             lock (timerLock)
             {
-                StopTimer();
+                // A handler left over from an earlier request finds the timer armed again for the
+                // next one, and leaves its timedOut alone.
+                if (!timer.Enabled) { StopTimer(); }
             }
         }
 
@@ -85,8 +87,8 @@ namespace Talrotro.Excel.FormulaRendering
 
         /// <summary>
         /// Returns the column and row counts the bulk field's result will fill, or null if the
-        /// session is not set up, the field is absent or not an array, or the ten-second wait runs
-        /// out.
+        /// session is not set up, or no event holds the field as an array before the response
+        /// ends or the ten-second wait runs out.
         /// </summary>
         public Offset SendBulkFieldRequest(string security, string field)
         {
@@ -120,12 +122,12 @@ namespace Talrotro.Excel.FormulaRendering
             StartTimer();
 
             // Each NextEvent waits at most one second, so the loop checks the ten-second deadline
-            // at least that often; a partial response can set offst, and a later event may
-            // overwrite it.
+            // at least that often; a partial response can set offst, and a later event without the
+            // field keeps it.
             while (!timedOut)
             {
                 var eventObj = session.NextEvent(1000);
-                offst = processEvent(eventObj, session, field, isPortfolioRequest);
+                offst = processEvent(eventObj, session, field, isPortfolioRequest) ?? offst;
 
                 if (eventObj.Type == Event.EventType.RESPONSE)
                 {

@@ -53,7 +53,6 @@ namespace Talrotro.Excel.FormulaRendering.Tests
                 {
                     for (int column = 0; column < table.Columns; column++)
                     {
-                        // Read once: a study table gives each study's label only on its first read.
                         object cell = table[column, row];
                         if (cell != null && cell.ToString() != "")
                         {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Talrotro.OfficeTools.DataModel;
+using Talrotro.Util.Report;
 using Xunit;
 
 namespace Talrotro.Excel.FormulaRendering.Tests
@@ -16,6 +17,13 @@ namespace Talrotro.Excel.FormulaRendering.Tests
             return Sheet.Lay(new IntradayFormulaRenderer(true, true, true, false,
                 new IFormulaSyntaxBuilder[] { new BdhFormulaBuilder(request) }, new ExcelFormulaStringBuilder(), BdhFormulaBuilder.BarTypeOption)
                 .BuildReport(Sheet.Securities, Sheet.Fields, new Sheet()));
+        }
+
+        private static IReportLayout RawTicks(IntradayRawRequest request, bool transpose, bool showSize)
+        {
+            return new IntradayRawFormulaRenderer(true, true, transpose, new BdhFormulaBuilder(request), new ExcelFormulaStringBuilder(),
+                false, false, true, false, false, false, false, false, true, true, true, showSize, false, false, false, false, false, true)
+                .BuildReport(Sheet.Securities, Sheet.Fields, new Sheet());
         }
 
         [Fact]
@@ -47,9 +55,10 @@ namespace Talrotro.Excel.FormulaRendering.Tests
                 StartDateTime = new DateTime(2024, 3, 1, 9, 30, 0), ShowType = true, ShowPrice = true, ShowBrokerCodes = true,
                 ShowBICMICCodes = true, ShowSpread = true, DPDF = new PricingDefaultValue(true), CAPCHG = new PricingDefaultValue(false)
             };
-            var renderer = new IntradayRawFormulaRenderer(true, true, false, new BdhFormulaBuilder(request), new ExcelFormulaStringBuilder(),
-                false, false, true, false, false, false, false, false, true, true, true, false, false, false, false, false, false, true);
-            var cells = Sheet.Lay(renderer.BuildReport(Sheet.Securities, Sheet.Fields, new Sheet()));
+            IReportLayout layout = RawTicks(request, false, false);
+            // Building another layout, with Size shown, leaves the first one's headers as they were.
+            IReportLayout transposed = RawTicks(request, true, true);
+            var cells = Sheet.Lay(layout);
 
             Assert.Equal("PX_LAST,VOLUME", cells["A2"]);
             Assert.Equal(new[] { "Date", "Type", "Price", "Broker Buy Code", "Broker Sell Code", "BIC Code", "MIC Code", "Spread" },
@@ -57,6 +66,8 @@ namespace Talrotro.Excel.FormulaRendering.Tests
             Assert.Equal("=bdh($A$1,$A$2,\"03/01/2024 09:30:00\",\"\",\"IntrRw=Y\",\"BrkrCodes=Y\",\"BICMICCodes=Y\",\"Type=Y\","
                 + "\"Price=Y\",\"Spread=Y\",\"UseDPDF=Y\",\"CapChg=N\")", cells["A4"]);
             Assert.Equal("MSFT US Equity", cells["J1"]);
+            Assert.Equal("Size", transposed.Values(0)[0, 5]);
+            Assert.StartsWith("=bdh($A$1,$A$2,", (string)transposed.Values(0)[1, 2]);
 
             try
             {

@@ -39,6 +39,21 @@ namespace Talrotro.Excel.FormulaRendering.Tests
         }
 
         [Fact]
+        public void StudyLabelsWithoutFieldLabelsReadTheSameEachTime()
+        {
+            var studies = new Dictionary<string, string> { { "PX_LAST", "RSI" }, { "VOLUME", "MACD" }, { "PX_OPEN", "RSI" } };
+            var builder = new BtpFormulaBuilder(new StudyPoint { StudyType = "RSI", StudyInputFields = new string[0] });
+            IReportData table = new TADataPointFormulaRenderer(true, false, false, builder, new ExcelFormulaStringBuilder(),
+                new[] { "14", "9", "14" }, studies, true, null)
+                .BuildReport(Sheet.Securities, new IField[] { new Field("PX_LAST"), new Field("VOLUME"), new Field("PX_OPEN") }, new Sheet()).Values(0);
+            var cells = Sheet.Lay(new ReportLayoutAdaptor(table));
+
+            Assert.Equal(cells, Sheet.Lay(new ReportLayoutAdaptor(table)));
+            Assert.Equal(new[] { "RSI", "MACD", "RSI", "IBM US Equity" }, new[] { cells["B1"], cells["C1"], cells["D1"], cells["A2"] });
+            Assert.Equal("=BTP($A2,\"VOLUME\",C$1,\"9\")", cells["C2"]);
+        }
+
+        [Fact]
         public void StudyInputsKeepOnlyNameValuePairs()
         {
             var builder = new BtpFormulaBuilder(new StudyPoint { StudyType = "RSI", StudyInputFields = new[] { " Period = 14 ", "bad", "a=b=c" } });
@@ -64,6 +79,27 @@ namespace Talrotro.Excel.FormulaRendering.Tests
 
             Assert.Equal(new[] { "MSFT US Equity", "BarTp=A", "Date", "PX_LAST" }, new[] { cells["E1"], cells["E2"], cells["E3"], cells["F3"] });
             Assert.Equal("=BTH($E$1,$F$3:$G$3,\"03/01/2024 09:30:00\",\"\",\"RSI\",\"Period=14\",$E$2,\"BarSz=10\",\"Fill=B\")", cells["E4"]);
+        }
+
+        [Fact]
+        public void IntradayRawStudyHistoryLabelsItsColumnsAndReferencesItsCells()
+        {
+            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+            var request = new IntradayBarRequest
+            {
+                StartDateTime = new DateTime(2024, 3, 1, 9, 30, 0), StudyType = "RSI", StudyInputFields = new string[0],
+                BarType = IntradayBarType.Ask, NonTradingDayFiller = ""
+            };
+            var builders = new IFormulaSyntaxBuilder[] { new BthFormulaBuilder(request) };
+            Func<bool, IReportLayout> layout = transpose => new TAHistoryReportLayout(Sheet.Securities, Sheet.Fields, builders, new Sheet(),
+                new ExcelFormulaStringBuilder(), transpose, true, DateFormat.DATE_IN_SAME_COLUMN, true, true, BthFormulaBuilder.BarTypeOption,
+                true, true, false, false, false, false, true);
+            var cells = Sheet.Lay(layout(false));
+
+            Assert.Equal(new[] { "BarTp=A", "PX_LAST,VOLUME", "Date", "Type", "Price", "Size", "Condition Codes", "RPT Contra" },
+                new[] { cells["A2"], cells["A3"], cells["A4"], cells["B4"], cells["C4"], cells["D4"], cells["E4"], cells["F4"] });
+            Assert.Equal("=BTH($A$1,$A$3,\"03/01/2024 09:30:00\",\"\",\"RSI\",$A$2,\"Fill=B\")", cells["A5"]);
+            Assert.Equal("=BTH($A$1,$A$3,\"03/01/2024 09:30:00\",\"\",\"RSI\",$A$2,\"Fill=B\")", layout(true).Values(0)[1, 3]);
         }
 
         [Fact]
