@@ -24,13 +24,12 @@ namespace Talrotro.Excel.FormulaRendering
         {
             get
             {
-                FunctionMetadata metadata = METADATA;
-                string str = "BarType";
+                string key = "BarType";
                 // Only the key is wanted; the value is passed because the mapping takes both by
                 // reference, and its result is discarded.
                 string value = string.Empty;
-                metadata.MapStandardKeyValueToDisplay(ref str, ref value);
-                return str;
+                METADATA.MapStandardKeyValueToDisplay(ref key, ref value);
+                return key;
             }
         }
 
@@ -64,7 +63,7 @@ namespace Talrotro.Excel.FormulaRendering
             ApplyOption("DisplayNonTradingDays", data.NonTradingDays, new ToStringConverter());
             ApplyOption("Periodicity", data.Periodicity, new ToStringConverter());
             ApplyOption("DateFormat", data.DateFormat, new ToStringConverter());
-            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerCOnverter());
+            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerConverter());
             ApplyOption("UseDPDF", data.DPDF, new ToStringConverter());
             ApplyOption("CshAdjNormal", data.CSHNormal, new ToStringConverter());
             ApplyOption("CshAdjAbnormal", data.CSHAbnormal, new ToStringConverter());
@@ -93,7 +92,7 @@ namespace Talrotro.Excel.FormulaRendering
             ApplyOption("ReverseChronological", data.ReverseChronological, new ToStringConverter());
             ApplyOption("Periodicity", data.Periodicity, new ToStringConverter());
             ApplyOption("DisplayNonTradingDays", data.NonTradingDays, new ToStringConverter());
-            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerCOnverter());
+            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerConverter());
             ApplyOption("ScalingFactor", data.ScalingFactor, new ScalingFactorConverter());
 
         }
@@ -123,7 +122,7 @@ namespace Talrotro.Excel.FormulaRendering
             ApplyOption("ShowDates", data.ShowDateTime, new ToStringConverter());
             ApplyOption("ReverseChronological", data.ReverseChronological, new ToStringConverter());
             ApplyOption("QuoteGPA", data.QuoteGPA, new ToStringConverter());
-            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerCOnverter());
+            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerConverter());
             ApplyOption("UseDPDF", data.DPDF, new ToStringConverter());
             ApplyOption("CshAdjNormal", data.CSHNormal, new ToStringConverter());
             ApplyOption("CshAdjAbnormal", data.CSHAbnormal, new ToStringConverter());
@@ -210,7 +209,7 @@ namespace Talrotro.Excel.FormulaRendering
         /// The filler may be a NonTradingDayValue or free text; an empty string is written as
         /// "{blank}" so an explicit blank stays distinct from no option.
         /// </summary>
-        private class ToFillerCOnverter : ICodeConverter
+        private class ToFillerConverter : ICodeConverter
         {
             public string ToCode(object dataPoint)
             {

@@ -50,7 +50,7 @@ namespace Talrotro.Excel.FormulaRendering
             ApplyOption("DisplayAsYield", data.ShowYield, new ToStringConverter());
             ApplyOption("DisplayNonTradingDays", data.NonTradingDays, new ToStringConverter());
             ApplyOption("Periodicity", data.Periodicity, new ToStringConverter());
-            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerCOnverter());
+            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerConverter());
             ApplyOption("UseDPDF", data.DPDF, new ToStringConverter());
             ApplyOption("CshAdjNormal", data.CSHNormal, new ToStringConverter());
             ApplyOption("CshAdjAbnormal", data.CSHAbnormal, new ToStringConverter());
@@ -73,7 +73,7 @@ namespace Talrotro.Excel.FormulaRendering
             ApplyOption("InvertedLayout", data.LayoutFieldsVertically, new ToStringConverter());
             ApplyOption("ShowDates", data.ShowDateTime, new ToStringConverter());
             ApplyOption("ReverseChronological", data.ReverseChronological, new ToStringConverter());
-            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerCOnverter());
+            ApplyOption("NonTradingDayValue", data.NonTradingDayFiller, new ToFillerConverter());
             ApplyOption("UseDPDF", data.DPDF, new ToStringConverter());
             ApplyOption("CshAdjNormal", data.CSHNormal, new ToStringConverter());
             ApplyOption("CshAdjAbnormal", data.CSHAbnormal, new ToStringConverter());
@@ -127,13 +127,13 @@ namespace Talrotro.Excel.FormulaRendering
         /// <summary>
         /// Handles both the enum choice and a fill value typed by the user as a string.
         /// </summary>
-        private class ToFillerCOnverter :ICodeConverter
+        private class ToFillerConverter : ICodeConverter
         {
             public string ToCode(object dataPoint)
             {
                 string valAsString;
                 NonTradingDayValue? ntdVal;
-                // Convert the input to a NonradingDay enum
+                // Convert the input to a NonTradingDayValue enum
                 ntdVal = dataPoint as NonTradingDayValue?;
                 // String input will have the value for Fill value field as String, when it is an User input value
                 valAsString = dataPoint as string;

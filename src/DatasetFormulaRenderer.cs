@@ -94,8 +94,6 @@ namespace Talrotro.Excel.FormulaRendering
 
                 if (renderer.useFieldLabel)
                 {
-                    IField reactive = field;
-                    
                     if (renderer.overrideStyle != null)
                     {
                         // The header offset is used only when the previous pair has the same
@@ -112,15 +110,15 @@ namespace Talrotro.Excel.FormulaRendering
                                 ((OverrideStyleOffsetHeader)renderer.overrideStyle).AddressOffset = topLeft;
                             }
                         }
-                        renderer.overrideStyle.AddOverrideParameters(reactive, renderer.stringBuilder, renderer.useFieldLabel, null, null);
+                        renderer.overrideStyle.AddOverrideParameters(field, renderer.stringBuilder, renderer.useFieldLabel, null, null);
                     }
                     else
                     {
                         // With no override style, each override becomes a labelled "FIELD=value"
                         // argument with its own label row.
-                        foreach (IField overridable in overrides.GetOverriddenFields(reactive))
+                        foreach (IField overridable in overrides.GetOverriddenFields(field))
                         {
-                            string val = overrides.GetOverride(reactive, overridable);
+                            string val = overrides.GetOverride(field, overridable);
                             AddArgument(String.Format("{0}={1}", overridable.Mnemonic, val), true, rows, renderer.stringBuilder, innerResolver);
                         }
                     }
@@ -242,7 +240,7 @@ namespace Talrotro.Excel.FormulaRendering
                 {
                     rows.Add(arg);
                     // Points at the label just added, whose row is rows.Count - 1 in column 0.
-                    formulaStringBuilder.AddParam(resolver.Resolve(new Talrotro.Util.Offset(0, rows.Count - 1),
+                    formulaStringBuilder.AddParam(resolver.Resolve(new Offset(0, rows.Count - 1),
                         true, true));
                 }
                 else

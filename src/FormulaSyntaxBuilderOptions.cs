@@ -36,10 +36,10 @@ namespace Talrotro.Excel.FormulaRendering
             return new KeyValuePair<string, string>(standardKey, standardValue);
         }
 
-        private KeyValuePair<string, string> CreateNamedParam(string standardKey, string standardValue, bool MapStatndard)
+        private KeyValuePair<string, string> CreateNamedParam(string standardKey, string standardValue, bool mapStandard)
         {
             // An overload function that decides of applying the key value to standard format 
-            if (MapStatndard)
+            if (mapStandard)
             {
                 metadata.MapStandardKeyValueToDisplay(ref standardKey, ref standardValue);
             }

@@ -13,7 +13,7 @@ namespace Talrotro.Excel.FormulaRendering
     {
         private readonly ILabelBuilder labelBuilder;
         private readonly IOverrideLookup overrideLookup;
-        private readonly IField[] overriden;
+        private readonly IField[] overridden;
 
         public OverrideStyleTailTable(ILabelBuilder labelBuilder, IOverrideLookup overrideLookup)
         {
@@ -21,14 +21,14 @@ namespace Talrotro.Excel.FormulaRendering
             this.overrideLookup = overrideLookup;
             // The overridden list is captured once, so TailColumnList and the ranges built later
             // agree on the same column count.
-            overriden = overrideLookup.Overridden;
+            overridden = overrideLookup.Overridden;
         }
 
         #region IOverrideStyle Members
 
         public IField[] TailColumnList
         {
-            get { return overriden; }
+            get { return overridden; }
         }
 
         public string TailColumnValue(IField overridable)
@@ -38,7 +38,7 @@ namespace Talrotro.Excel.FormulaRendering
 
         public void AddOverrideParameters(IField reactive, IFormulaStringBuilder formulaStringBuilder, bool tailHasHeader, IReferenceResolver tailHeaderRowResolver, IReferenceResolver tailDataRowResolver)
         {
-            int count = overriden.Length;
+            int count = overridden.Length;
             // With no overrides, no parameters are added at all rather than empty ranges.
             if (count == 0)
             {
@@ -60,7 +60,7 @@ namespace Talrotro.Excel.FormulaRendering
             {
                 // Without a header, the mnemonics go in as one comma-joined literal, e.g. "A,B,C",
                 // in tail column order.
-                string[] mnemonics = Array.ConvertAll(overriden, f => f.Mnemonic);
+                string[] mnemonics = Array.ConvertAll(overridden, f => f.Mnemonic);
                 string commaList = String.Join(",", mnemonics);
                 formulaStringBuilder.AddParam(formulaStringBuilder.MakeLiteral(commaList));
             }

@@ -120,7 +120,7 @@ namespace Talrotro.Excel.FormulaRendering
 
                 // Security index is -1 on the field label row and -2 on the study label row when
                 // both labels are shown.
-                int securityIndex = y - FirstSecurityRow() - FirstStudyColumn();
+                int securityIndex = y - FirstSecurityRow() - StudyLabelRowCount();
                 int fieldIndex = x - firstFieldCol;
 
 
@@ -196,7 +196,7 @@ namespace Talrotro.Excel.FormulaRendering
             string per = string.IsNullOrWhiteSpace(Periodicity) ? "" : "Per=" + Periodicity.Trim();
             if (per != "")
             {
-                stringBuilder.AddParam(stringBuilder.MakeLiteral("" + per));
+                stringBuilder.AddParam(stringBuilder.MakeLiteral(per));
             }
         }
 
@@ -277,7 +277,7 @@ namespace Talrotro.Excel.FormulaRendering
             return useSecurityLabel ? 1 : 0;
         }
 
-        private int FirstStudyColumn()
+        private int StudyLabelRowCount()
         {
             return useStudyLabel ? 1 : 0;
         }
@@ -291,7 +291,7 @@ namespace Talrotro.Excel.FormulaRendering
         {
             // Rows are the optional field label row, one per security, and the optional study
             // label row.
-            return FirstSecurityRow() + securityList.Length + FirstStudyColumn();
+            return FirstSecurityRow() + securityList.Length + StudyLabelRowCount();
         }
 
         private void AddSecurityArgument(IReferenceResolver resolver, int y, string security)
@@ -304,12 +304,12 @@ namespace Talrotro.Excel.FormulaRendering
             stringBuilder.AddParam(resolvedReference);
         }
 
-        private void AddStudyArgument(IReferenceResolver resolver, int x, string field)
+        private void AddStudyArgument(IReferenceResolver resolver, int x, string studyType)
         {
             // The study label is on row 0 at the column where GetStudy recorded it.
             string resolvedReference = useStudyLabel
                   ? resolver.Resolve(new Offset(x, 0), true, false)
-                : stringBuilder.MakeLiteral(field);
+                : stringBuilder.MakeLiteral(studyType);
             stringBuilder.AddParam(resolvedReference);
         }
 
@@ -329,7 +329,7 @@ namespace Talrotro.Excel.FormulaRendering
         {
             // The field label row sits below the study row when that row is shown.
             string resolvedReference = useFieldLabel
-                  ? resolver.Resolve(new Offset(x, FirstStudyColumn()), true, false)
+                  ? resolver.Resolve(new Offset(x, StudyLabelRowCount()), true, false)
                 : stringBuilder.MakeLiteral(field.Mnemonic);
             stringBuilder.AddParam(resolvedReference);
         }

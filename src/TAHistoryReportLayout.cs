@@ -355,7 +355,7 @@ namespace Talrotro.Excel.FormulaRendering
                     formulaStringBuilder.AddParam(origin.Resolve(new Offset(0, 0), true, true));
                 }
                         // This i == 1 is a special condition that the column references of complex
-                        // syntaxes (like FRC with columns from a sqaure area) assumes
+                        // syntaxes (like FRC with columns from a square area) assumes
                 else if (i == 1 && useFieldLabels)
                 {
                     if (transpose && !isIntradayRaw)

@@ -2,7 +2,7 @@ using System;
 using System.Timers;
 using Talrotro.Util;
 using Talrotrolp.Blpapi;
-#pragma warning disable CA1859, IDE0059
+#pragma warning disable CA1859
 
 namespace Talrotro.Excel.FormulaRendering
 {
@@ -94,7 +94,7 @@ namespace Talrotro.Excel.FormulaRendering
         {
             if (!sessionSetUp) { return null; }
 
-            Offset offst = null;
+            Offset size = null;
             var smService = session.GetService(REFDATA_SERVICE);
             Request request;
 
@@ -122,12 +122,12 @@ namespace Talrotro.Excel.FormulaRendering
             StartTimer();
 
             // Each NextEvent waits at most one second, so the loop checks the ten-second deadline
-            // at least that often; a partial response can set offst, and a later event without the
+            // at least that often; a partial response can set size, and a later event without the
             // field keeps it.
             while (!timedOut)
             {
                 var eventObj = session.NextEvent(1000);
-                offst = processEvent(eventObj, session, field, isPortfolioRequest) ?? offst;
+                size = processEvent(eventObj, session, field, isPortfolioRequest) ?? size;
 
                 if (eventObj.Type == Event.EventType.RESPONSE)
                 {
@@ -137,7 +137,7 @@ namespace Talrotro.Excel.FormulaRendering
                     break;
                 }
             }
-            return offst;
+            return size;
         }
 
         /// <summary>
@@ -166,7 +166,6 @@ namespace Talrotro.Excel.FormulaRendering
         {
             foreach (Message msg in eventObj.GetMessages())
             {
-                var value = msg.CorrelationID.Value;
                 var resp = isPortfolioRequest ? "PortfolioDataResponse" : "ReferenceDataResponse";
 
                 if (msg.MessageType.Equals(Name.GetName(resp)))
@@ -178,17 +177,16 @@ namespace Talrotro.Excel.FormulaRendering
                     {
                         Element securityData = securityDataArray.GetValueAsElement(i);
                         var fieldData = securityData.GetElement("fieldData");
-                        var security = string.Empty;
 
                         if (fieldData.HasElement(field))
                         {
-                            var value1 = fieldData.GetElement(field);
-                            if (value1.IsArray)
+                            var fieldValue = fieldData.GetElement(field);
+                            if (fieldValue.IsArray)
                             {
                                 // Width is the element count of the first row and height is the
                                 // number of rows, e.g. 5 rows of 3 sub-fields give Offset(3, 5);
                                 // an empty array would throw here.
-                                return (new Offset(value1.GetValueAsElement(0).NumElements, value1.NumValues));
+                                return new Offset(fieldValue.GetValueAsElement(0).NumElements, fieldValue.NumValues);
                             }
                             return null;
                         }
