@@ -4,7 +4,6 @@ using FuncMeta = Talrotro.OfficeTools.Function.Metadata.FunctionMetadataHistory;
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
 using Talrotro.Util.Collections;
-using Talrotro.Util.NumericFormat;
 
 namespace Talrotro.Excel.FormulaRendering
 {

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Talrotro.OfficeTools.DataModel;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 using Talrotro.Util.Report;
-using Talrotro.Util.NumericFormat;
 using Talrotro.Util.Collections;
 
 namespace Talrotro.Excel.FormulaRendering

@@ -1,8 +1,6 @@
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 using Talrotro.Util.Report;
-using Talrotro.Util.NumericFormat;
 
 namespace Talrotro.Excel.FormulaRendering
 {

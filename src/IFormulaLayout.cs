@@ -1,6 +1,5 @@
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 using Talrotro.Util.Report;
 
 namespace Talrotro.Excel.FormulaRendering

@@ -1,5 +1,3 @@
-using Talrotro.Util.Dom;
-
 namespace Talrotro.Excel.FormulaRendering
 {
     /// <summary>

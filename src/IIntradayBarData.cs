@@ -2,9 +2,7 @@ using System;
 using Talrotro.OfficeTools.DataModel;
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 using Talrotro.Util.Report;
-using Talrotro.Util.NumericFormat;
 
 namespace Talrotro.Excel.FormulaRendering
 {

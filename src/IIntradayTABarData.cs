@@ -2,7 +2,6 @@ using System;
 using Talrotro.OfficeTools.DataModel;
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 using Talrotro.Util.Report;
 
 namespace Talrotro.Excel.FormulaRendering

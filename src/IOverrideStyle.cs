@@ -1,6 +1,5 @@
 using Talrotro.Util;
 using Talrotro.Util.Api.DataTypes;
-using Talrotro.Util.Dom.Compiler;
 
 namespace Talrotro.Excel.FormulaRendering
 {
